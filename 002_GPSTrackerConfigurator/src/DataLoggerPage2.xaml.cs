@@ -5,7 +5,6 @@ using Microsoft.Win32;
 using GpsClient;
 using System.IO;
 using System.Windows;
-using Microsoft.ExceptionMessageBox;
 using System.Windows.Forms;
 
 namespace GPSTrackerConfigurator

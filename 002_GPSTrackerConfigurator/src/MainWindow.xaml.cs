@@ -1,5 +1,4 @@
 using GpsClient;
-using Microsoft.ExceptionMessageBox;
 using System;
 using System.Diagnostics;
 using System.IO.Ports;
@@ -170,6 +169,7 @@ namespace GPSTrackerConfigurator
                 Properties.Settings.Default.DeviceID = deviceIDTextBox.Text;
                 Properties.Settings.Default.DevicePin = devicePinTextBox.Text;
                 Properties.Settings.Default.SimPin = simPinTextBox.Text;
+                Properties.Settings.Default.Save();
             }
         }
 

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace GPSTrackerConfigurator
+{
+    public partial class App : Application
+    {
+    }
+}
