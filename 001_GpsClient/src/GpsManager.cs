@@ -76,7 +76,7 @@ namespace GpsClient {
                 return;
             }
 
-            string message;
+            string message = null;
             // The lock is held through ProcessPositionData, so a download's record lines are read
             // in the same run as its $OK line.
             lock (m_SerialPort) {
@@ -85,6 +85,12 @@ namespace GpsClient {
                     e.Result = ProcessMessage(message);
                 } catch (Exception ee) {
                     Trace.WriteLine("Exception: " + ee.ToString());
+                    if (message != null) {
+                        // A line that fails to parse is handed on as raw text, so the worker restarts.
+                        TrackerMessage trackerMessage = new TrackerMessage(message);
+                        trackerMessage.Type = MessageType.Other;
+                        e.Result = trackerMessage;
+                    }
                 }
             }
         }
@@ -151,7 +157,7 @@ namespace GpsClient {
                 trackerMessage = ParseOk(message);
                 // Only a DLREC confirmation whose data matches two 14-digit stamps or two single
                 // digits triggers reading the records that follow.
-                if (trackerMessage.Command == "DLREC" && System.Text.RegularExpressions.Regex.IsMatch(trackerMessage.Data, "^(\\d{14},\\d{14})|(\\d,\\d)$")) {
+                if (trackerMessage.Command == "DLREC" && System.Text.RegularExpressions.Regex.IsMatch(trackerMessage.Data, "^(\\d{14},\\d{14}|\\d,\\d)$")) {
                     trackerMessage = ProcessPositionData(trackerMessage);
                 }
             } else {

@@ -40,7 +40,8 @@ namespace GPSTrackerConfigurator
         /// </summary>
         private void m_GpsManager_MessageReceived(object sender, MessageReceivedEventArgs e)
         {
-            if (e.TrackerMessage.Command != "DLREC")
+            // The $MSG line that ends a download is read on its own only when the download failed.
+            if (e.TrackerMessage.Command != "DLREC" || e.TrackerMessage.Type == MessageType.Message)
             {
                 return;
             }

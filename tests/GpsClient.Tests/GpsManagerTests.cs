@@ -32,6 +32,11 @@ namespace GpsClient.Tests
                 TrackerMessage unknown = connection.Ask("not a command");
                 Assert.Equal(MessageType.Error, unknown.Type);
                 Assert.Equal(ErrorCode.UnknownError, unknown.ErrorCode);
+
+                // A line that fails to parse is handed on as it is, and reading goes on.
+                connection.Tracker.Send("$ERR:UNCFG");
+                Assert.Equal("$ERR:UNCFG", connection.Next().RawMessage);
+                Assert.Equal("CLREC", connection.Ask("$WP+CLREC=0000").Command);
             }
         }
 
